@@ -10,7 +10,7 @@ public interface IControladorImpresion
 	public T Imprime<T>(string p_plantilla, IDictionary<string, object> p_parametros, IDestinoImpresion<T> p_destino)
 	{
 		T? v_resultado = default(T);
-		Imprime(p_plantilla, p_parametros, p_destino, (string p_resultado) => v_resultado = p_destino.ProcesarResultado(p_resultado));
+		Imprime(p_plantilla, p_parametros, p_destino, (string p_resultado) => { v_resultado = p_destino.ProcesarResultado(p_resultado); });
 
 		return v_resultado;
 	}
@@ -28,7 +28,7 @@ public interface IControladorImpresion
 	public object Imprime(string p_plantilla, IDictionary<string, object> p_parametros, IDestinoImpresion p_destino, Func<string, object> p_resultadoProcesadoPorDefecto)
 	{
 		object v_resultado = null;
-		Imprime(p_plantilla, p_parametros, p_destino, (string p_resultado) => v_resultado = p_resultadoProcesadoPorDefecto(p_resultado));
+		Imprime(p_plantilla, p_parametros, p_destino, (string p_resultado) => { v_resultado = p_resultadoProcesadoPorDefecto(p_resultado); });
 
 		return v_resultado;
 	}
