@@ -84,7 +84,7 @@ public sealed class Servidor : IDisposable
                 v_contenido = PaginaDeError(ex.Message);
             }
 
-            byte[] v_bytes = Encoding.ASCII.GetBytes(v_contenido);
+            byte[] v_bytes = Encoding.Latin1.GetBytes(v_contenido);
             v_respuesta.ContentType = v_tipo;
             v_respuesta.OutputStream.Write(v_bytes);
         }
@@ -120,13 +120,13 @@ public sealed class Servidor : IDisposable
                 return v_pdf;
 
             case "file":
-                File.WriteAllText(v_fichero, v_pdf, Encoding.ASCII);
+                File.WriteAllText(v_fichero, v_pdf, Encoding.Latin1);
                 return Pagina($"El report {v_report} se ha escrito en {v_fichero}");
 
             case "printer":
                 string v_carpeta = Directory.CreateDirectory(Path.Combine(cola, v_fichero)).FullName;
                 string v_trabajo = Path.Combine(v_carpeta, $"{Directory.GetFiles(v_carpeta).Length + 1}.pdf");
-                File.WriteAllText(v_trabajo, v_pdf, Encoding.ASCII);
+                File.WriteAllText(v_trabajo, v_pdf, Encoding.Latin1);
                 return Pagina($"El report {v_report} se ha enviado a la impresora {v_fichero}");
 
             default:
@@ -145,7 +145,7 @@ public sealed class Servidor : IDisposable
     }
 
     /// <summary>
-    /// Compone un PDF de una página, en ASCII y sin comprimir, con una línea de texto por cada elemento.
+    /// Compone un PDF de una página, sin comprimir y marcado como binario en su segunda línea, con una línea de texto por cada elemento.
     /// </summary>
     private static string Pdf(IEnumerable<string> p_lineas)
     {
@@ -160,7 +160,7 @@ public sealed class Servidor : IDisposable
             $"<< /Length {v_texto.Length} >>\nstream\n{v_texto}\nendstream"
         };
 
-        var v_pdf = new StringBuilder("%PDF-1.4\n");
+        var v_pdf = new StringBuilder("%PDF-1.4\n%\u00e2\u00e3\u00cf\u00d3\n");
         var v_posiciones = new List<int>();
         for(int i = 0; i < v_objetos.Length; i++)
         {

@@ -80,6 +80,7 @@ public class PruebasDeImpresion : IClassFixture<ServidorDePruebas>
         string v_guardado = Path.Combine(servidor.Carpeta, "guardado.pdf");
         PdfEnMemoria v_pdf = v_controlador.Imprime("pedido", v_parametros, DestinosImpresion.Pdf());
         v_pdf.Guarda(v_guardado);
+        Assert.Equal(new byte[] { 0xE2, 0xE3, 0xCF, 0xD3 }, v_pdf.Contenido[10..14]);
         Assert.Equal(v_pdf.Contenido, File.ReadAllBytes(v_guardado));
     }
 
@@ -90,6 +91,7 @@ public class PruebasDeImpresion : IClassFixture<ServidorDePruebas>
         var v_parametros = new Dictionary<string, object> { { "p_n_pedido_des", 8 } };
 
         Assert.Equal("impreso", v_controlador.Imprime("pedido", v_parametros, DestinosImpresion.Impresora("oficina"), "impreso"));
+        Assert.Equal("impreso", v_controlador.Imprime("listado", new Dictionary<string, object>(), DestinosImpresion.Impresora("oficina"), "impreso"));
         Assert.Equal("%PDF", v_controlador.Imprime("pedido", v_parametros, DestinosImpresion.Pdf(), p_respuesta => p_respuesta.Substring(0, 4)));
     }
 
@@ -130,6 +132,7 @@ public class PruebasDeImpresion : IClassFixture<ServidorDePruebas>
             Assert.IsType<ControladorImpresionNula>(v_controlador);
             Assert.Null(v_controlador.ImprimeOferta("OFERTA", "oferta", "01", "001", "V", "O", 5, DestinosImpresion.Pdf()));
             v_controlador.ImprimeOferta("OFERTA", "oferta", "01", "001", "V", "O", 5, DestinosImpresion.Impresora("nula"));
+            v_controlador.Imprime("listado", new Dictionary<string, object>(), DestinosImpresion.Impresora("nula"));
         }
         finally
         {

@@ -98,7 +98,7 @@ public class ControladorImpresion11gDirecta: IControladorImpresion
 		// 						comContainerClass y comContainerArgs, para especificar la clase que realizará la ejecución y el comando que se realizará¨para ejecutar el report.
 		const string v_plantilla = "/reports/rwservlet?server={0}&report={1}&userid={2}&{3}&{4}&copies=1";
 
-		string v_comunes = p_parametros.Select(p => string.Format("{0}={1}", l(p.Key), l(p.Value))).Aggregate((a, b) => a + "&" + b);
+		string v_comunes = string.Join("&", p_parametros.Select(p => string.Format("{0}={1}", l(p.Key), l(p.Value))));
 		string v_concretos = p_parametrosDestino.Select(p => string.Format("{0}={1}", l(p.Key), l(p.Value))).Aggregate((a, b) => a + "&" + b);
 
 		return string.Format(v_plantilla, l(servidorReports), l(p_plantilla), l(uid), v_comunes, v_concretos);
@@ -146,7 +146,7 @@ public class ControladorImpresion11gDirecta: IControladorImpresion
 			tipoContenido = response.ContentType.Split(';')[0];
 		}
 
-		using StreamReader lector = new(response.GetResponseStream(), Encoding.UTF8);
+		using StreamReader lector = new(response.GetResponseStream(), tipoContenido == "application/pdf" ? Encoding.Latin1 : Encoding.UTF8);
 
 		string resultado = lector.ReadToEnd();
 
@@ -234,7 +234,7 @@ public class ControladorImpresionNula: IControladorImpresion
 	{
 		const string v_plantilla = "{0} {1} {2}";
 
-		string v_comunes = p_parametros.Select(p => string.Format("{0}='{1}'", p.Key, p.Value)).Aggregate((a, b) => a + " " + b);
+		string v_comunes = string.Join(" ", p_parametros.Select(p => string.Format("{0}='{1}'", p.Key, p.Value)));
 		string v_concretos = p_parametrosDestino.Select(p => string.Format("{0}={1}", p.Key, p.Value)).Aggregate((a, b) => a + " " + b);
 
 		return string.Format(v_plantilla, p_plantilla, v_comunes, v_concretos);

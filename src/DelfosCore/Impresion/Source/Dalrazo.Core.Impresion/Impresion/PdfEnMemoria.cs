@@ -12,7 +12,7 @@ public class PdfEnMemoria
 		contenido = p_contenido;
 	}
 
-	public byte[] Contenido => Encoding.ASCII.GetBytes(contenido);
+	public byte[] Contenido => Encoding.Latin1.GetBytes(contenido);
 
 	public System.IO.Stream Stream()
 	{
@@ -21,6 +21,6 @@ public class PdfEnMemoria
 
 	public void Guarda(string p_ruta)
 	{
-		File.WriteAllText(p_ruta, contenido);
+		File.WriteAllText(p_ruta, contenido, Encoding.Latin1);
 	}
 }
