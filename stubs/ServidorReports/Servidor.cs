@@ -19,6 +19,7 @@ public sealed class Servidor : IDisposable
     private readonly HttpListener escucha = new();
     private readonly string nombre;
     private readonly string cola;
+    private volatile bool cerrado;
 
     /// <summary>
     /// Empieza a atender las peticiones en la dirección local indicada.
@@ -55,6 +56,7 @@ public sealed class Servidor : IDisposable
     /// </summary>
     public void Dispose()
     {
+        cerrado = true;
         escucha.Close();
     }
 
@@ -67,7 +69,7 @@ public sealed class Servidor : IDisposable
             {
                 v_contexto = escucha.GetContext();
             }
-            catch(Exception) when(!escucha.IsListening)
+            catch(Exception) when(cerrado)
             {
                 return;
             }
