@@ -53,7 +53,7 @@ public class ControladorImpresion11gDirecta: IControladorImpresion
 	public void Imprime(string p_plantilla, IDictionary<string, object> p_parametros, IDestinoImpresion p_destino, Action<string> p_accion)
 	{
 		string v_argumentos = DameArgumentos(p_plantilla, p_parametros, p_destino.Parametros);
-		string v_argumentosTraza = string.IsNullOrEmpty(uid) ? v_argumentos : v_argumentos.Replace(l(uid), "****");
+		string v_argumentosTraza = string.IsNullOrEmpty(uid) ? v_argumentos : v_argumentos.Replace(CodificaParaUrl(uid), "****");
 
 		Trace.WriteLine($"Imprimiendo: {v_argumentosTraza}");
 
@@ -98,10 +98,10 @@ public class ControladorImpresion11gDirecta: IControladorImpresion
 		// 						comContainerClass y comContainerArgs, para especificar la clase que realizará la ejecución y el comando que se realizará¨para ejecutar el report.
 		const string v_plantilla = "/reports/rwservlet?server={0}&report={1}&userid={2}&{3}&{4}&copies=1";
 
-		string v_comunes = string.Join("&", p_parametros.Select(p => string.Format("{0}={1}", l(p.Key), l(p.Value))));
-		string v_concretos = p_parametrosDestino.Select(p => string.Format("{0}={1}", l(p.Key), l(p.Value))).Aggregate((a, b) => a + "&" + b);
+		string v_comunes = string.Join("&", p_parametros.Select(p => string.Format("{0}={1}", CodificaParaUrl(p.Key), CodificaParaUrl(p.Value))));
+		string v_concretos = p_parametrosDestino.Select(p => string.Format("{0}={1}", CodificaParaUrl(p.Key), CodificaParaUrl(p.Value))).Aggregate((a, b) => a + "&" + b);
 
-		return string.Format(v_plantilla, l(servidorReports), l(p_plantilla), l(uid), v_comunes, v_concretos);
+		return string.Format(v_plantilla, CodificaParaUrl(servidorReports), CodificaParaUrl(p_plantilla), CodificaParaUrl(uid), v_comunes, v_concretos);
 	}
 
 	static private T Invoca<T>(string p_metodo, string p_uri, IDictionary<string, string> p_cabecera, string p_datos, X509Certificate2 p_certificado, Func<string, T> p_conversor, string p_servidorReports)
@@ -179,7 +179,7 @@ public class ControladorImpresion11gDirecta: IControladorImpresion
 		}
 	}
 
-	internal static string l(object p_parametro)
+	internal static string CodificaParaUrl(object p_parametro)
 	{
 		if(p_parametro is string)
 		{
