@@ -131,11 +131,11 @@ public class ControladorImpresion11gDirecta: IControladorImpresion
 			int v_longitud = Encoding.UTF8.GetByteCount(p_datos);
 			v_solicitud.ContentLength = v_longitud;
 
-			using(StreamWriter v_lector = new(v_solicitud.GetRequestStream()))
+			using(StreamWriter v_escritor = new(v_solicitud.GetRequestStream()))
 			{
-				v_lector.Write(p_datos);
-				v_lector.Flush();
-				v_lector.Close();
+				v_escritor.Write(p_datos);
+				v_escritor.Flush();
+				v_escritor.Close();
 			}
 		}
 
