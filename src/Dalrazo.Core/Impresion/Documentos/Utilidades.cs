@@ -259,7 +259,7 @@ public static class UtilidadesImpresion
         int? p_copias
     )
     {
-        var dictionary = new Dictionary<string, object>
+        var parametros = new Dictionary<string, object>
         {
             { "p_empgrupo_cod", p_empgrupo_cod },
             { "p_emp_cod", p_emp_cod },
@@ -269,12 +269,12 @@ public static class UtilidadesImpresion
             { "p_n_albaran_des", p_n_albaran },
             { "p_n_albaran_has", p_n_albaran }
         };
-        dictionary.Add("p_impreso_sn", p_impreso.HasValue ? (p_impreso.Value ? "S" : "N") : "N");
-        dictionary.Add("p_plantilla", p_opcion);
-        dictionary.Add("P_N_COPIAS", p_copias.GetValueOrDefault() > 1 ? p_copias : null);
-        dictionary.Add("paramform", "NO");
+        parametros.Add("p_impreso_sn", p_impreso.HasValue ? (p_impreso.Value ? "S" : "N") : "N");
+        parametros.Add("p_plantilla", p_opcion);
+        parametros.Add("P_N_COPIAS", p_copias.GetValueOrDefault() > 1 ? p_copias : null);
+        parametros.Add("paramform", "NO");
 
-        return dictionary;
+        return parametros;
     }
     #endregion
 
