@@ -128,8 +128,7 @@ public class ControladorImpresion11gDirecta: IControladorImpresion
 
 		if(!string.IsNullOrEmpty(p_datos))
 		{
-			int v_longitud = Encoding.UTF8.GetByteCount(p_datos);
-			v_solicitud.ContentLength = v_longitud;
+			v_solicitud.ContentLength = Encoding.UTF8.GetByteCount(p_datos);
 
 			using(StreamWriter v_escritor = new(v_solicitud.GetRequestStream()))
 			{
